@@ -987,7 +987,7 @@ namespace selrinex
 								// from the top. 0-25 are letters, digits follow, 38 is backspace
 								// and 39 confirms, matching the layout drawn in Draw.
 								int num = dnX - 1 + (dnY - 1)*10;
-								if (26 <= num && num <= 36){ nowName += ((char)(num - 26 + 48)).ToString(); }
+								if (26 <= num && num <= 35){ nowName += ((char)(num - 26 + 48)).ToString(); }
 								else if (0 <= num && num <= 25) { nowName += ((char)(num + 65)).ToString(); }
 								else if (num == 38) { if (nowName.Length > 0) { nowName = nowName.Substring(0, nowName.Length - 1); } }
 								else if (num == 39)
