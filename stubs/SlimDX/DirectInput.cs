@@ -129,7 +129,7 @@ namespace SlimDX.DirectInput
 				state.PressedKeys.Add(typed.Dequeue());
 				collection.Add(new BufferedData<T> { Data = state });
 			}
-			Result.Set(!acquired);
+			Poll();
 			return collection;
 		}
 
