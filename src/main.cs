@@ -69,6 +69,8 @@ namespace selrinex
 			bgmdata = new byte[audio.Length];
 			audio.Read(bgmdata, 0, (int)audio.Length);
 			ssBuffer[0].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			audio.Dispose();
+			waveFile.Dispose();
 
 			waveFile = new SlimDX.Multimedia.WaveFile("sound/ok.wav");
 			descript.Format = waveFile.Format;
@@ -77,6 +79,7 @@ namespace selrinex
 			bgmdata = new byte[waveFile.Size];
 			waveFile.Read(bgmdata, waveFile.Size);
 			ssBuffer[1].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			waveFile.Dispose();
 
 			waveFile = new SlimDX.Multimedia.WaveFile("sound/ng.wav");
 			descript.Format = waveFile.Format;
@@ -85,6 +88,7 @@ namespace selrinex
 			bgmdata = new byte[waveFile.Size];
 			waveFile.Read(bgmdata, waveFile.Size);
 			ssBuffer[2].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			waveFile.Dispose();
 
 			waveFile = new SlimDX.Multimedia.WaveFile("sound/start.wav");
 			descript.Format = waveFile.Format;
@@ -93,6 +97,7 @@ namespace selrinex
 			bgmdata = new byte[waveFile.Size];
 			waveFile.Read(bgmdata, waveFile.Size);
 			ssBuffer[3].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			waveFile.Dispose();
 
 			waveFile = new SlimDX.Multimedia.WaveFile("sound/move.wav");
 			descript.Format = waveFile.Format;
@@ -101,6 +106,7 @@ namespace selrinex
 			bgmdata = new byte[waveFile.Size];
 			waveFile.Read(bgmdata, waveFile.Size);
 			ssBuffer[4].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			waveFile.Dispose();
 
 			waveFile = new SlimDX.Multimedia.WaveFile("sound/blank.wav");
 			audio = new Tsukikage.Audio.OggDecodeStream(new FileStream("sound/bgmplay.ogg", FileMode.Open));
@@ -113,6 +119,8 @@ namespace selrinex
 			bgmdata = new byte[audio.Length];
 			audio.Read(bgmdata, 0, (int)audio.Length);
 			ssBuffer[5].Write(bgmdata, 0, SlimDX.DirectSound.LockFlags.EntireBuffer);
+			audio.Dispose();
+			waveFile.Dispose();
 			ssBuffer[0].CurrentPlayPosition = 0;
 			ssBuffer[0].Volume = 0;
 			ssBuffer[0].Pan = 0;
@@ -151,12 +159,12 @@ namespace selrinex
 			string record = sw.ReadLine();
 			record = decode.Decoding(record);
 			// The score file is one encoded line of alternating score and name fields, each
-			// followed by a comma. Parsing stops at the first empty field or after 20 fields,
-			// which is 10 entries.
+			// followed by a comma. Parsing stops at the first empty score field or after 20
+			// fields, which is 10 entries; a name may be empty.
 			for (i = 0; i < 20; i++)
 			{
 				int buf = record.IndexOf(',');
-				if (buf <= 0) { break; }
+				if (buf < 0 || (buf == 0 && i%2 == 0)) { break; }
 				if (i%2 == 0)
 				{
 					recScore[i/2] = record.Substring(0, buf);
@@ -496,6 +504,7 @@ namespace selrinex
 					ssBuffer[0].Play(0, SlimDX.DirectSound.PlayFlags.Looping);
 					gameMode = 2;
 					setMode();
+					return;
 				}
 				leftTime = timeLimit - passedTime;
 				time = System.DateTime.Now;

@@ -9,11 +9,13 @@ namespace Tsukikage.Audio
 	public class OggDecodeStream
 	{
 		readonly byte[] pcm;
+		readonly Stream stream;
 
-		// Decodes the whole stream at once and closes it.
+		// Decodes the whole stream at once; Dispose closes it.
 		public OggDecodeStream(Stream stream)
 		{
-			using (VorbisReader reader = new VorbisReader(stream, true))
+			this.stream = stream;
+			using (VorbisReader reader = new VorbisReader(stream, false))
 			{
 				float[] samples = new float[reader.TotalSamples * reader.Channels];
 				int read = 0, got;
@@ -35,6 +37,11 @@ namespace Tsukikage.Audio
 			count = Math.Min(count, pcm.Length);
 			Array.Copy(pcm, 0, buffer, offset, count);
 			return count;
+		}
+
+		public void Dispose()
+		{
+			stream.Close();
 		}
 	}
 }

@@ -185,6 +185,8 @@ namespace selrinex.Tests
 			Assert.True(Sound(2).IsPlaying && Sound(3).IsPlaying && Sound(0).IsPlaying && !Sound(5).IsPlaying);
 			Assert.Equal(0, Get("combo"));
 			Assert.True((int)Get("nowScore") > 0);
+			// No target is lit on this grid to be carried into the next round on another.
+			Assert.False((bool)Get(Target, "On"));
 		}
 
 		[Fact]
@@ -299,12 +301,16 @@ namespace selrinex.Tests
 		}
 
 		[Fact]
-		public void ScoreTableParseStopsAtAnEmptyField()
+		public void ScoreTableParseKeepsAnEmptyNameAndStopsAtAnEmptyScore()
 		{
 			File.WriteAllText("data/score.zvd", (string)Enigma("Decoding", "000300,AB,,000100,CD,"));
 			Start();
 			Assert.Equal("AB", ((string[])Get("recName"))[0]);
 			Assert.Null(((string[])Get("recScore"))[1]);
+			File.WriteAllText("data/score.zvd", (string)Enigma("Decoding", "000300,,000100,CD,"));
+			Start();
+			Assert.Equal("", ((string[])Get("recName"))[0]);
+			Assert.Equal("000100", ((string[])Get("recScore"))[1]);
 		}
 	}
 }

@@ -19,5 +19,10 @@ namespace SlimDX.Multimedia
 		{
 			return reader.Read(buffer, 0, count);
 		}
+
+		public void Dispose()
+		{
+			reader.Dispose();
+		}
 	}
 }
