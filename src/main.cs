@@ -38,7 +38,7 @@ namespace selrinex
 		int showMax;
 
 		string[] menu;
-		public main(int r)
+		public main(int size)
 		{
 			int i;
 			// These are the grid sizes of the three levels, indexed by position in the level menu.
@@ -128,7 +128,7 @@ namespace selrinex
 
 			// The constructor argument is the initial grid size. Choosing a level replaces it with
 			// a value from levelList.
-			Dev = r;
+			Dev = size;
 			rnd = new Random();
 			target = new List<Target>();
 			target.Add(new Target());
@@ -155,8 +155,8 @@ namespace selrinex
 			title = SlimDX.Direct3D9.Texture.FromMemory(Device,decode.OpenFile("image/title.zvd"));
 			recScore = new string[10];
 			recName = new string[10];
-			StreamReader sw = new StreamReader("data/score.zvd");
-			string record = sw.ReadLine();
+			StreamReader reader = new StreamReader("data/score.zvd");
+			string record = reader.ReadLine();
 			record = decode.Decoding(record);
 			// The score file is one encoded line of alternating score and name fields, each
 			// followed by a comma. Parsing stops at the first empty score field or after 20
@@ -175,7 +175,7 @@ namespace selrinex
 				}
 				record = record.Substring(buf+1);
 			}
-			sw.Close();
+			reader.Close();
 			time = new DateTime();
 			r = 0;
 			//DirectInput コンポーネント初期化
@@ -528,13 +528,13 @@ namespace selrinex
 					else
 					{
 						time = System.DateTime.Now;
-						int test = ((time.Day*24+time.Hour)*60+time.Minute)*60+time.Second;
+						int now = ((time.Day*24+time.Hour)*60+time.Minute)*60+time.Second;
 						// Rest counts down once per change of the wall-clock second, so Rest 5
 						// lasts about five seconds whatever the frame rate.
-						if (test != target[i].Start)
+						if (now != target[i].Start)
 						{
 							target[i].Rest--;
-							target[i].Start = test;
+							target[i].Start = now;
 							if (target[i].Rest <= 0 && !target[i].Broke)
 							{
 								target[i].Broke = true;
@@ -701,16 +701,16 @@ namespace selrinex
 				// including space, uses cell 25 of row 3.
 				int j = m[i];
 				int n = 0;
-				string r = "!%()*+,-./:;<>?";
+				string punctuation = "!%()*+,-./:;<>?";
 				if (j >= 48 && j <= 57) { j -= 48; n = 0; }
 				else if (j >= 65 && j <= 90) { j -= 65; n = 1; }
 				else if (j >= 97 && j <= 122) { j -= 97; n = 1; }
 				else
 				{
 					bool fail = true;
-					for (int k = 0; k < r.Length; k++)
+					for (int k = 0; k < punctuation.Length; k++)
 					{
-						if (j == r[k])
+						if (j == punctuation[k])
 						{
 							j = 10 + k;
 							fail = false;
