@@ -248,7 +248,7 @@ namespace selrinex
 				sprite.Draw(system,new Rectangle(64 + 16 * (int)(r*10%3), 0, 16, 16),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(StbX+StartX-16, StbY+48+20+dnMode*16,0),new SlimDX.Color4(Color.FromArgb(255,255,255,255)));
 
 				sprite.Draw(boxf,new Rectangle(0, 0, StbX, wx),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(0, Cy + StartY,0),new SlimDX.Color4(Color.FromArgb(120,0,0,200)));
-				sprite.Draw(boxf,new Rectangle(0, 0, wx, 600),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(Cx + StartX, 0,0),new SlimDX.Color4(Color.FromArgb(120,0,0,200)));
+				sprite.Draw(boxf,new Rectangle(0, 0, wx, Winy),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(Cx + StartX, 0,0),new SlimDX.Color4(Color.FromArgb(120,0,0,200)));
 				for (a = 0; a < target.Count; a++)
 				{
 					if (target[a].On)
@@ -295,7 +295,7 @@ namespace selrinex
 					// Row labels run from Dev at the top down to 1, following the bottom-origin
 					// rows.
 					int k = Dev-i+1;
-					x = StartX - (12) * (""+k).Length;
+					x = StartX - 12 * (""+k).Length;
 					y = (i-1)*wx+StartY + (wx/2 - 8);
 					drawFont("" + k, x, y);
 					x = StartX + GWidth * wx;
@@ -416,7 +416,7 @@ namespace selrinex
 					if (i == 38) {c = "BS";}
 					else if (i == 39) {c = "OK";}
 					else { c = b.ToString(); }
-					drawFont("" + c, x + wx/2-c.Length*12/2, y +wx/2-8);
+					drawFont(c, x + wx/2-c.Length*12/2, y +wx/2-8);
 				}
 				break;
 			default:
@@ -586,7 +586,7 @@ namespace selrinex
 			default:break;
 			case 0:
 				menu = new string[4] { "PLAY", "RECORDS", "INFORMATION", "QUIT" };
-				StbMwidth = 800;
+				StbMwidth = Winx;
 				StbMheight = 210;
 				StbMx = 0;
 				StbMy = 300;
@@ -618,7 +618,7 @@ namespace selrinex
 				timeLimit = 60;
 				leftTime = timeLimit;
 				StbMwidth = 180;
-				StbMheight = 600;
+				StbMheight = Winy;
 				StbMx = 620;
 				StbMy = 0;
 				StbMa = 220;
@@ -650,7 +650,7 @@ namespace selrinex
 				break;
 			case 3:
 				menu = new string[4] { "LEVEL01 (05x05)", "LEVEL02 (10x10)", "LEVEL03 (20x20)", "RETURN" };
-				StbMwidth = 800;
+				StbMwidth = Winx;
 				StbMheight = 210;
 				StbMx = 0;
 				StbMy = 300;
@@ -662,7 +662,7 @@ namespace selrinex
 				bgMa = 240;
 				break;
 			case 4:
-				StbMwidth = 800;
+				StbMwidth = Winx;
 				StbMheight = 160;
 				StbMx = 0;
 				StbMy = 440;
@@ -681,7 +681,7 @@ namespace selrinex
 				GWidth = 10;
 				StartX = 30;
 				StartY = 320;
-				StbMwidth = 800;
+				StbMwidth = Winx;
 				StbMheight = 240;
 				StbMx = 0;
 				StbMy = 0;
@@ -721,7 +721,7 @@ namespace selrinex
 				}
 				// Glyphs are 12 pixels wide but advance 11, so neighbouring glyphs overlap by one
 				// pixel.
-				sprite.Draw(system,new Rectangle(j * 12, 16 * (3 + n), 12, 16),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(x+i*(11), y, 0),new SlimDX.Color4(Color.FromArgb(230,255,255,255)));
+				sprite.Draw(system,new Rectangle(j * 12, 16 * (3 + n), 12, 16),new SlimDX.Vector3(0,0,0),new SlimDX.Vector3(x+i*11, y, 0),new SlimDX.Color4(Color.FromArgb(230,255,255,255)));
 			}
 		}
 		public void getKey()
@@ -858,7 +858,7 @@ namespace selrinex
 								case 3: gameMode = 0; setMode(); break;
 								// SelMy is kept as the level index, which the score formulas read
 								// during play.
-								default:Dev = levelList[SelMy];;level = SelMy;gameMode = 1; setMode(); break;
+								default:Dev = levelList[SelMy];level = SelMy;gameMode = 1; setMode(); break;
 							}
 						}
 					}
@@ -1029,7 +1029,7 @@ namespace selrinex
 									string message = "";
 									for (int i = 0; i < recScore.Length; i++)
 									{
-										message += ""+recScore[i] + "," + recName[i] + ",";
+										message += recScore[i] + "," + recName[i] + ",";
 									}
 									writing.Write(decode.Decoding(message));
 									writing.Close();
